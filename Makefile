@@ -1,0 +1,6 @@
+# Builds the library and runs its tests under Mono.
+
+test:
+	dotnet test tests
+
+.PHONY: test

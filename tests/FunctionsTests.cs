@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
+using BrisaZo;
+using BrisaZo.ENUM;
+using Microsoft.Win32;
+using Xunit;
+
+public class FunctionsTests : IDisposable
+{
+    // The paths as Functions writes them: Mono keeps one cache a path, and Functions leaves some
+    // of its keys open, so a value set under another spelling would not be seen.
+    const string TouchSuite = @"SOFTWARE\OEM\TouchSuite\";
+    const string Metadata = @"SOFTWARE\OEM\Metadata\";
+    readonly List<Action> restore = new List<Action>();
+
+    // Sets a registry value for one test (null removes it); Dispose puts back what stood there
+    // before, down to the keys that the test created.
+    void Set(RegistryKey hive, string path, string name, object value)
+    {
+        string[] parts = path.Split('\\');
+        for (int i = 1; i <= parts.Length; i++)
+        {
+            string prefix = string.Join("\\", parts, 0, i);
+            using (RegistryKey existing = hive.OpenSubKey(prefix))
+            {
+                if (existing == null)
+                {
+                    restore.Add(() => hive.DeleteSubKeyTree(prefix));
+                    break;
+                }
+            }
+        }
+        using (RegistryKey key = hive.CreateSubKey(path))
+        {
+            object old = key.GetValue(name);
+            restore.Add(() =>
+            {
+                using (RegistryKey k = hive.OpenSubKey(path, true))
+                {
+                    if (k == null) return;
+                    if (old == null) k.DeleteValue(name, false); else k.SetValue(name, old);
+                }
+            });
+            if (value == null) key.DeleteValue(name, false); else key.SetValue(name, value);
+        }
+    }
+
+    public void Dispose()
+    {
+        restore.Reverse();
+        restore.ForEach(undo => undo());
+    }
+
+    [Fact]
+    public void WriteRegThenReadRegInBothHives()
+    {
+        foreach (var hive in new[] { Tuple.Create(Registry.LocalMachine, REG_TYPE.LM), Tuple.Create(Registry.CurrentUser, REG_TYPE.USER) })
+        {
+            Set(hive.Item1, @"SOFTWARE\BrisaZoTest", "Name", null);
+            Functions.WriteReg(@"SOFTWARE\BrisaZoTest", "Name", "value " + hive.Item2, hive.Item2);
+            Assert.Equal("value " + hive.Item2, Functions.ReadReg(@"SOFTWARE\BrisaZoTest", "Name", hive.Item2));
+            Assert.Equal("0", Functions.ReadReg(@"SOFTWARE\BrisaZoTest", "Missing", hive.Item2));
+            Assert.Equal("0", Functions.ReadReg(@"SOFTWARE\BrisaZoTest\Missing", "Name", hive.Item2));
+        }
+    }
+
+    [Fact]
+    public void GetDpiRateReadsAppliedDpi()
+    {
+        const string metrics = @"Control Panel\Desktop\WindowMetrics\";
+        Set(Registry.CurrentUser, metrics, "AppliedDPI", 120);
+        Assert.Equal(1.25, Functions.GetDpiRate());
+        Set(Registry.CurrentUser, metrics, "AppliedDPI", null);
+        Assert.Equal(1.0, Functions.GetDpiRate());
+        Set(Registry.CurrentUser, metrics, "AppliedDPI", "large");
+        Assert.Equal(1.0, Functions.GetDpiRate());
+    }
+
+    [Fact]
+    public void UICultureFoldsTraditionalChineseAndFallsBack()
+    {
+        string hant = CultureInfo.GetCultureInfo("zh-Hant").Name;
+        foreach (string name in new[] { "zh-TW", "zh-HK", "zh-MO", "zh-CHT" })
+        {
+            Set(Registry.CurrentUser, TouchSuite, "LanguageOverride", name);
+            Assert.Equal(hant, Functions.GetUICulture());
+            Assert.Equal(hant, Functions.GetUICultureInfo().Name);
+        }
+        Set(Registry.CurrentUser, TouchSuite, "LanguageOverride", "fr-FR");
+        Assert.Equal("fr-FR", Functions.GetUICulture());
+        Assert.Equal("fr-FR", Functions.GetUICultureInfo().Name);
+        Set(Registry.CurrentUser, TouchSuite, "LanguageOverride", "no-such-culture");
+        Assert.Equal(CultureInfo.CurrentUICulture.Name, Functions.GetUICulture());
+        Assert.Equal(CultureInfo.CurrentUICulture.Name, Functions.GetUICultureInfo().Name);
+    }
+
+    [Fact]
+    public void GetBrandFromRegistryIgnoresCase()
+    {
+        var brands = new Dictionary<string, PLATFORM_BRAND>
+        {
+            { "GateWay", PLATFORM_BRAND.GATEWAY },
+            { "PELRAVO Ltd", PLATFORM_BRAND.PELRAVO },
+            { "CalmelixBell", PLATFORM_BRAND.CALMELIXBELL },
+            { "alRIRio", PLATFORM_BRAND.ALRIRIO },
+            { "Contoso", PLATFORM_BRAND.UNKNOWN },
+        };
+        foreach (var brand in brands)
+        {
+            Set(Registry.LocalMachine, Metadata, "Brand", brand.Key);
+            Assert.Equal(brand.Value, Functions.GetBrand());
+        }
+    }
+
+    [Fact]
+    public void RoleAndBitnessFollowTheProcess()
+    {
+        var id = Process.Start(new ProcessStartInfo("id", "-G") { RedirectStandardOutput = true, UseShellExecute = false });
+        bool inGroupRoot = id.StandardOutput.ReadToEnd().Split().Contains("0");
+        Assert.False(Functions.IsGuest);
+        Assert.Equal(inGroupRoot, Functions.IsAdministrator);
+        Assert.Equal(Environment.Is64BitProcess, Functions.IsX64System());
+    }
+}
