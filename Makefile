@@ -1,6 +1,13 @@
-# Builds the library and runs its tests under Mono.
+# Builds the library and the stand-ins in stubs/, and runs the tests under Mono.
 
-test:
+STUBS = stubs/libkernel32.so stubs/libshell32.so stubs/libuser32.so
+export MONO_IOMAP = all
+export LD_LIBRARY_PATH := $(CURDIR)/stubs
+
+stubs/lib%.so: stubs/win32.c
+	gcc -shared -fPIC -o $@ $< -l:libgdiplus.so.0
+
+test: $(STUBS)
 	dotnet test tests
 
 .PHONY: test

@@ -9,7 +9,7 @@ namespace BrisaZo
     /// </summary>
     public class DllImport
     {
-        [DllImport("kernel32.dll")]
+        [DllImport("kernel32")]
         public static extern bool WritePrivateProfileString(string lpAppName, string lpKeyName, string lpString, string lpFileName);
 
         /// <summary>
@@ -27,10 +27,10 @@ namespace BrisaZo
             public string szTypeName;
         }
 
-        [DllImport("shell32.dll", CharSet = CharSet.Auto)]
+        [DllImport("shell32", CharSet = CharSet.Auto)]
         public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
 
-        [DllImport("user32.dll")]
+        [DllImport("user32")]
         public static extern bool DestroyIcon(IntPtr hIcon);
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
+using System.IO;
 using System.Globalization;
 using System.Linq;
 using BrisaZo;
@@ -113,6 +115,49 @@ public class FunctionsTests : IDisposable
             Set(Registry.LocalMachine, Metadata, "Brand", brand.Key);
             Assert.Equal(brand.Value, Functions.GetBrand());
         }
+    }
+
+    [Fact]
+    public void DebugKeyTurnsTheLogOnOnlyForOne()
+    {
+        string old = Environment.GetEnvironmentVariable("public");
+        restore.Add(() => { Environment.SetEnvironmentVariable("public", old); Functions.LogEnable = false; });
+        foreach (string value in new[] { "1", "true", null })
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            string log = Path.Combine(folder, "OEM/SmartTouch/Log/TouchPortal4Log.txt");
+            restore.Add(() => { if (Directory.Exists(folder)) Directory.Delete(folder, true); });
+            Environment.SetEnvironmentVariable("public", folder);
+            Set(Registry.LocalMachine, TouchSuite, "DebugPortal", value);
+
+            bool on = value == "1";
+            Assert.Equal(on, Functions.DebugKey());
+            Assert.Equal(on, Functions.LogEnable);
+            Functions.LogMessageStatic("First", "one");
+            Functions.LogMessageStatic("Second", "two");
+            Assert.Equal(on, File.Exists(log));
+            if (on)
+            {
+                string[] lines = File.ReadAllLines(log);
+                Assert.Equal(3, lines.Length);
+                Assert.Equal("[Touch Portal]", lines[0]);
+                Assert.EndsWith(")First;one= ", lines[1]);
+                Assert.EndsWith(")Second;two= ", lines[2]);
+            }
+        }
+    }
+
+    [Fact]
+    public void GetAppIconGivesTheShellIconOrThrows()
+    {
+        string file = typeof(Functions).Assembly.Location;
+        using (Icon large = Functions.GetAppIcon(file, 0))
+        using (Icon small = Functions.GetAppIcon(file, 1))
+        {
+            Assert.Equal(new Size(32, 32), large.ToBitmap().Size);
+            Assert.Equal(new Size(16, 16), small.ToBitmap().Size);
+        }
+        Assert.Throws<ArgumentException>(() => Functions.GetAppIcon(file + ".missing", 0));
     }
 
     [Fact]
