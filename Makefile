@@ -3,11 +3,15 @@
 STUBS = stubs/libkernel32.so stubs/libshell32.so stubs/libuser32.so
 export MONO_IOMAP = all
 export LD_LIBRARY_PATH := $(CURDIR)/stubs
+export MONO_PATH := $(CURDIR)/stubs/System.Management/bin/Debug/net48
 
 stubs/lib%.so: stubs/win32.c
 	gcc -shared -fPIC -o $@ $< -l:libgdiplus.so.0
 
-test: $(STUBS)
+stubs: $(STUBS)
+	dotnet build stubs/System.Management
+
+test: stubs
 	dotnet test tests
 
-.PHONY: test
+.PHONY: stubs test

@@ -2,24 +2,43 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
-using System.IO;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using BrisaZo;
 using BrisaZo.ENUM;
 using Microsoft.Win32;
 using Xunit;
 
-public class FunctionsTests : IDisposable
+// Deletes, after the last test, the registry keys that the tests created, the newest first. Not
+// sooner: Mono keeps a cache for each key that Functions leaves open, and would not make a
+// deleted key again.
+public class CreatedKeys : IDisposable
+{
+    public readonly List<Action> Deletes = new List<Action>();
+
+    public void Dispose()
+    {
+        Deletes.ForEach(delete => delete());
+    }
+}
+
+public class FunctionsTests : IClassFixture<CreatedKeys>, IDisposable
 {
     // The paths as Functions writes them: Mono keeps one cache a path, and Functions leaves some
     // of its keys open, so a value set under another spelling would not be seen.
     const string TouchSuite = @"SOFTWARE\OEM\TouchSuite\";
     const string Metadata = @"SOFTWARE\OEM\Metadata\";
     readonly List<Action> restore = new List<Action>();
+    readonly CreatedKeys created;
+
+    public FunctionsTests(CreatedKeys created)
+    {
+        this.created = created;
+    }
 
     // Sets a registry value for one test (null removes it); Dispose puts back what stood there
-    // before, down to the keys that the test created.
+    // before.
     void Set(RegistryKey hive, string path, string name, object value)
     {
         string[] parts = path.Split('\\');
@@ -30,7 +49,7 @@ public class FunctionsTests : IDisposable
             {
                 if (existing == null)
                 {
-                    restore.Add(() => hive.DeleteSubKeyTree(prefix));
+                    created.Deletes.Insert(0, () => hive.DeleteSubKeyTree(prefix));
                     break;
                 }
             }
@@ -42,7 +61,6 @@ public class FunctionsTests : IDisposable
             {
                 using (RegistryKey k = hive.OpenSubKey(path, true))
                 {
-                    if (k == null) return;
                     if (old == null) k.DeleteValue(name, false); else k.SetValue(name, old);
                 }
             });
@@ -114,6 +132,35 @@ public class FunctionsTests : IDisposable
         {
             Set(Registry.LocalMachine, Metadata, "Brand", brand.Key);
             Assert.Equal(brand.Value, Functions.GetBrand());
+        }
+    }
+
+    [Fact]
+    public void GetBrandAsksWmiWhenTheRegistryHasNone()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        string old = Environment.GetEnvironmentVariable("WMI_STUB_DIR");
+        Directory.CreateDirectory(folder);
+        restore.Add(() => { Environment.SetEnvironmentVariable("WMI_STUB_DIR", old); Directory.Delete(folder, true); });
+        Environment.SetEnvironmentVariable("WMI_STUB_DIR", folder);
+        Set(Registry.LocalMachine, Metadata, "Brand", null);
+
+        var cases = new[]
+        {
+            Tuple.Create("Alririo", "", PLATFORM_BRAND.ALRIRIO),
+            Tuple.Create("GATEWAY Inc.", "", PLATFORM_BRAND.GATEWAY),
+            Tuple.Create("eMachines", "Gateway", PLATFORM_BRAND.PELRAVO),
+            Tuple.Create("Packard Bell", "", PLATFORM_BRAND.CALMELIXBELL),
+            Tuple.Create("Contoso", "Gateway Inc.", PLATFORM_BRAND.GATEWAY),
+            Tuple.Create("Contoso", "Packard Bell", PLATFORM_BRAND.CALMELIXBELL),
+            Tuple.Create("Contoso", "The eMachines", PLATFORM_BRAND.ALRIRIO),
+            Tuple.Create("Contoso", "Contoso", PLATFORM_BRAND.ALRIRIO),
+        };
+        foreach (var c in cases)
+        {
+            File.WriteAllText(Path.Combine(folder, "Win32_ComputerSystem"), "Manufacturer=" + c.Item1 + "\n");
+            File.WriteAllText(Path.Combine(folder, "Win32_ComputerSystemProduct"), "Vendor=" + c.Item2 + "\n");
+            Assert.Equal(c.Item3, Functions.GetBrand());
         }
     }
 
