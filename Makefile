@@ -1,4 +1,4 @@
-# Builds the library and the stand-ins in stubs/, and runs the tests under Mono.
+# Builds the library and the stand-ins in stubs/, and runs the tests or the example under Mono.
 
 STUBS = stubs/libkernel32.so stubs/libshell32.so stubs/libuser32.so
 export MONO_IOMAP = all
@@ -14,4 +14,8 @@ stubs: $(STUBS)
 test: stubs
 	dotnet test tests
 
-.PHONY: stubs test
+example: stubs
+	dotnet build example
+	WMI_STUB_DIR=$(CURDIR)/example/wmi public=/tmp mono example/bin/Debug/net48/Example.exe $(ARGS)
+
+.PHONY: stubs test example
