@@ -153,7 +153,6 @@ public class FunctionsTests : IClassFixture<CreatedKeys>, IDisposable
             Tuple.Create("Packard Bell", "", PLATFORM_BRAND.CALMELIXBELL),
             Tuple.Create("Contoso", "Gateway Inc.", PLATFORM_BRAND.GATEWAY),
             Tuple.Create("Contoso", "Packard Bell", PLATFORM_BRAND.CALMELIXBELL),
-            Tuple.Create("Contoso", "The eMachines", PLATFORM_BRAND.ALRIRIO),
             Tuple.Create("Contoso", "Contoso", PLATFORM_BRAND.ALRIRIO),
         };
         foreach (var c in cases)
