@@ -61,13 +61,13 @@ namespace System.Management
         public ManagementObjectCollection Get()
         {
             var instances = new List<ManagementBaseObject>();
-            string folder = Environment.GetEnvironmentVariable("WMI_STUB_DIR");
-            string className = Regex.Match(Query.QueryString, @"\bfrom\s+(\w+)", RegexOptions.IgnoreCase).Groups[1].Value;
+            string folder = Environment.GetEnvironmentVariable("WMI_STUB_DIR") ?? "";
+            string file = Path.Combine(folder, Regex.Match(Query.QueryString, @"\bfrom\s+(\w+)", RegexOptions.IgnoreCase).Groups[1].Value);
 
-            if (folder != null && className != "" && File.Exists(Path.Combine(folder, className)))
+            if (folder != "" && File.Exists(file))
             {
                 var instance = new ManagementObject();
-                foreach (string line in File.ReadAllLines(Path.Combine(folder, className)))
+                foreach (string line in File.ReadAllLines(file))
                 {
                     int equals = line.IndexOf('=');
                     if (equals > 0)
