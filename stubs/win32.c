@@ -38,7 +38,7 @@ static char *unix_path(const char *path)
 int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *file)
 {
     char *path = unix_path(file), *text = NULL, *line, *end;
-    size_t size = 0, keylen = strlen(key);
+    size_t size = 0, keylen = strlen(key), sectionlen = strlen(section);
     FILE *f = fopen(path, "rb");
     if (f) {
         fseek(f, 0, SEEK_END);
@@ -63,7 +63,7 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
         if (*s == '[') {
             if (in_section)
                 break;
-            in_section = strncasecmp(s + 1, section, strlen(section)) == 0 && s[1 + strlen(section)] == ']';
+            in_section = strncasecmp(s + 1, section, sectionlen) == 0 && s[1 + sectionlen] == ']';
             if (in_section)
                 insert = end;
         } else if (in_section) {
