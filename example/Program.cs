@@ -22,7 +22,7 @@ class Program
 
         using (Icon icon = Functions.GetAppIcon(args[3], 0))
         {
-            Console.WriteLine("GetAppIcon: " + icon.Width + "x" + icon.Height);
+            Console.WriteLine("GetAppIcon: " + (icon == null ? "no icon" : icon.Width + "x" + icon.Height));
         }
     }
 }

@@ -483,6 +483,12 @@ namespace BrisaZo
             // 0x100 asks SHGetFileInfo for an icon handle. uIcon is ORed in, so the caller can add
             // size or overlay flags.
             DllImport.SHGetFileInfo(szFilePath, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), 0x100 | uIcon);
+            // A path that does not exist or has no icon leaves no handle, and gives null.
+            if (shinfo.hIcon == IntPtr.Zero)
+            {
+                return null;
+            }
+
             // Clone before DestroyIcon, because Icon.FromHandle does not own the handle. Without
             // the copy the returned icon would point at a destroyed handle. The caller owns the
             // clone and must dispose it.

@@ -194,7 +194,7 @@ public class FunctionsTests : IClassFixture<CreatedKeys>, IDisposable
     }
 
     [Fact]
-    public void GetAppIconGivesTheShellIconOrThrows()
+    public void GetAppIconGivesTheShellIconOrNull()
     {
         string file = typeof(Functions).Assembly.Location;
         using (Icon large = Functions.GetAppIcon(file, 0))
@@ -203,7 +203,7 @@ public class FunctionsTests : IClassFixture<CreatedKeys>, IDisposable
             Assert.Equal(new Size(32, 32), large.ToBitmap().Size);
             Assert.Equal(new Size(16, 16), small.ToBitmap().Size);
         }
-        Assert.Throws<ArgumentException>(() => Functions.GetAppIcon(file + ".missing", 0));
+        Assert.Null(Functions.GetAppIcon(file + ".missing", 0));
     }
 
     [Fact]
