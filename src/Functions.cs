@@ -140,13 +140,12 @@ namespace BrisaZo
                 if (key != null)
                 {
                     obj = key.GetValue(szRegKeyName);
+                    key.Close();
 
                     if (obj != null)
                     {
                         return obj.ToString();
                     }
-
-                    key.Close();
                 }
 
             }
@@ -246,20 +245,22 @@ namespace BrisaZo
 
             try
             {
-                RegistryKey myReg = Registry.CurrentUser;
-                if (myReg.OpenSubKey(@"SOFTWARE\OEM\TouchSuite\") != null)
+                RegistryKey myReg = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\OEM\TouchSuite\");
+                if (myReg != null)
                 {
-                    if (myReg.OpenSubKey(@"SOFTWARE\OEM\TouchSuite\").GetValue("LanguageOverride") != null)
+                    if (myReg.GetValue("LanguageOverride") != null)
                     {
 
                         // An invalid override name throws and is caught below, which falls back to
                         // the OS UI culture.
-                        ci = CultureInfo.GetCultureInfo(myReg.OpenSubKey(@"SOFTWARE\OEM\TouchSuite\").GetValue("LanguageOverride").ToString());
+                        ci = CultureInfo.GetCultureInfo(myReg.GetValue("LanguageOverride").ToString());
                     }
                     else
                     {
                         ci = CultureInfo.CurrentUICulture;
                     }
+
+                    myReg.Close();
                 }
                 else
                 {
@@ -291,18 +292,20 @@ namespace BrisaZo
 
             try
             {
-                RegistryKey myReg = Registry.CurrentUser;
-                if (myReg.OpenSubKey(@"SOFTWARE\OEM\TouchSuite\") != null)
+                RegistryKey myReg = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\OEM\TouchSuite\");
+                if (myReg != null)
                 {
-                    if (myReg.OpenSubKey(@"SOFTWARE\OEM\TouchSuite\").GetValue("LanguageOverride") != null)
+                    if (myReg.GetValue("LanguageOverride") != null)
                     {
 
-                        ci = CultureInfo.GetCultureInfo(myReg.OpenSubKey(@"SOFTWARE\OEM\TouchSuite\").GetValue("LanguageOverride").ToString());
+                        ci = CultureInfo.GetCultureInfo(myReg.GetValue("LanguageOverride").ToString());
                     }
                     else
                     {
                         ci = CultureInfo.CurrentUICulture;
                     }
+
+                    myReg.Close();
                 }
                 else
                 {
@@ -340,6 +343,8 @@ namespace BrisaZo
                     {
                         szBrand = obj.ToString();
                     }
+
+                    key.Close();
                 }
 
             }
@@ -465,12 +470,11 @@ namespace BrisaZo
                             }
                         }
                     }
+                }
 
-                    if (Searcher != null)
-                    {
-                        Searcher.Dispose();
-                    }
-
+                if (Searcher != null)
+                {
+                    Searcher.Dispose();
                 }
 
                 return eBrand;

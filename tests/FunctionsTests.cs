@@ -11,8 +11,8 @@ using Microsoft.Win32;
 using Xunit;
 
 // Deletes, after the last test, the registry keys that the tests created, the newest first. Not
-// sooner: Mono keeps a cache for each key that Functions leaves open, and would not make a
-// deleted key again.
+// sooner: Mono keeps a cache for each key that Functions leaves open when a read throws, and
+// would not make a deleted key again.
 public class CreatedKeys : IDisposable
 {
     public readonly List<Action> Deletes = new List<Action>();
@@ -25,8 +25,8 @@ public class CreatedKeys : IDisposable
 
 public class FunctionsTests : IClassFixture<CreatedKeys>, IDisposable
 {
-    // The paths as Functions writes them: Mono keeps one cache a path, and Functions leaves some
-    // of its keys open, so a value set under another spelling would not be seen.
+    // The paths as Functions writes them: Mono keeps one cache a path, and Functions leaves a key
+    // open when a read throws, so a value set under another spelling would not be seen.
     const string TouchSuite = @"SOFTWARE\OEM\TouchSuite\";
     const string Metadata = @"SOFTWARE\OEM\Metadata\";
     readonly List<Action> restore = new List<Action>();
