@@ -496,10 +496,10 @@ namespace BrisaZo
             // Clone before DestroyIcon, because Icon.FromHandle does not own the handle. Without
             // the copy the returned icon would point at a destroyed handle. The caller owns the
             // clone and must dispose it.
-            Icon icon0 = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
+            Icon icon = (Icon)Icon.FromHandle(shinfo.hIcon).Clone();
             DllImport.DestroyIcon(shinfo.hIcon);
 
-            return icon0;
+            return icon;
         }
 
         #region "Detect OS Information"
