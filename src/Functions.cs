@@ -75,10 +75,7 @@ namespace BrisaZo
         {
             get
             {
-                WindowsIdentity id = WindowsIdentity.GetCurrent();
-                WindowsPrincipal principal = new WindowsPrincipal(id);
-
-                return principal;
+                return new WindowsPrincipal(WindowsIdentity.GetCurrent());
             }
         }
 
@@ -188,7 +185,7 @@ namespace BrisaZo
                 }
 
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 
             }
@@ -267,7 +264,7 @@ namespace BrisaZo
                     ci = CultureInfo.CurrentUICulture;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 ci = CultureInfo.CurrentUICulture;
             }
@@ -312,7 +309,7 @@ namespace BrisaZo
                     ci = CultureInfo.CurrentUICulture;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 ci = CultureInfo.CurrentUICulture;
             }
